@@ -18,7 +18,7 @@ namespace Microsoft.Samples.Printing.PrinterExtension
         /// <param name="windowParent">The handle of the window to own the extension's window.</param>
         /// <param name="context">The queue, ticket and property bags of the event.</param>
         /// <param name="request">The request to complete or cancel.</param>
-        internal PrinterExtensionEventArgs(
+        public PrinterExtensionEventArgs(
             Guid reasonId,
             string sourceApplication,
             bool windowModal,
