@@ -22,12 +22,10 @@ using System.DirectoryServices;
 using Microsoft.Win32;
 using Microsoft.Samples.Printing.PrinterExtension;
 using Microsoft.Samples.Printing.PrinterExtension.Types;
-using PrinterExtension.Controls;
 using PrinterExtensionLibrary.AdditionalHelper;
 using Microsoft.Samples.Printing.PrinterExtension.Helpers;
 using PrinterExtension.Src.UsrCtrl;
 using PrinterExtension.Lib;
-using PrinterExtension.src.BaseCtrl;
 
 namespace PrinterExtension
 {
@@ -103,10 +101,6 @@ namespace PrinterExtension
         // Initialize a Dialog. Every UI Widget must be Loaded
         public void Initialize(Microsoft.Samples.Printing.PrinterExtension.PrinterExtensionEventArgs eventArgs)
         {
-            // The window is its own DataContext, so ItemsSource="{Binding Panels}" and the
-            // HighContrast triggers resolve against it.
-            this.DataContext = this; // for DynamicResource {Binding ***}
-
             printerExtensionEventArgs = eventArgs;
             printHelperManager = new PrintHelperManager(PrintHelperManager.UIMODE.DOCUMENT_DEFAULT, eventArgs);
 
@@ -175,6 +169,10 @@ namespace PrinterExtension
 
             // set windows height
             this.Height = GetWindowHight();
+
+            // The window is its own DataContext, so ItemsSource="{Binding Panels}" and the
+            // HighContrast triggers resolve against it.
+            this.DataContext = this; // for DynamicResource {Binding ***}
         }
 
         /// <summary>

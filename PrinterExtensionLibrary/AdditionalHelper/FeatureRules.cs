@@ -51,40 +51,46 @@ namespace PrinterExtensionLibrary.AdditionalHelper
     #region Switches that empty their texts
 
     /// <summary>
+    /// When a pick-one switch changes to Off, empties the texts that belong to it.
+    /// </summary>
+    internal static class SwitchOffRule
+    {
+        /// <summary>
+        /// Attaches the rule to the switch of the key; missing features are skipped.
+        /// </summary>
+        internal static void Attach(FeatureCollection featureCollection, string switchKey, params string[] textKeys)
+        {
+            Feature_PickOne featureSwitch = featureCollection[switchKey] as Feature_PickOne;
+            if (featureSwitch == null)
+            {
+                return;
+            }
+
+            featureSwitch.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "SelectedOption" && featureSwitch.SelectedOption != null && featureSwitch.SelectedOption.OptionName == "Off")
+                {
+                    foreach (string textKey in textKeys)
+                    {
+                        Feature_String text = featureCollection[textKey] as Feature_String;
+                        if (text != null)
+                        {
+                            text.SetStringValue(string.Empty);
+                        }
+                    }
+                }
+            };
+        }
+    }
+
+    /// <summary>
     /// When JobAnnotation changes to Off, empties JobAnnotationHeader and JobAnnotationFooter.
     /// </summary>
     public class AnnotationInfo
     {
-        private readonly Feature_PickOne annotation;
-        private readonly Feature_String header;
-        private readonly Feature_String footer;
-
         public AnnotationInfo(FeatureCollection featureCollection)
         {
-            this.annotation = featureCollection["JobAnnotation"] as Feature_PickOne;
-            this.header = featureCollection["JobAnnotationHeader"] as Feature_String;
-            this.footer = featureCollection["JobAnnotationFooter"] as Feature_String;
-
-            if (this.annotation != null)
-            {
-                this.annotation.PropertyChanged += this.Annotation_PropertyChanged;
-            }
-        }
-
-        private void Annotation_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "SelectedOption" && this.annotation.SelectedOption != null && this.annotation.SelectedOption.OptionName == "Off")
-            {
-                if (this.header != null)
-                {
-                    this.header.SetStringValue(string.Empty);
-                }
-
-                if (this.footer != null)
-                {
-                    this.footer.SetStringValue(string.Empty);
-                }
-            }
+            SwitchOffRule.Attach(featureCollection, "JobAnnotation", "JobAnnotationHeader", "JobAnnotationFooter");
         }
     }
 
@@ -93,29 +99,9 @@ namespace PrinterExtensionLibrary.AdditionalHelper
     /// </summary>
     public class FeatureSeparator
     {
-        private readonly Feature_PickOne separatorSheet;
-        private readonly Feature_String separatorString;
-
         public FeatureSeparator(FeatureCollection featureCollection)
         {
-            this.separatorSheet = featureCollection["JobSeparatorSheet"] as Feature_PickOne;
-            this.separatorString = featureCollection["JobSeparatorString"] as Feature_String;
-
-            if (this.separatorSheet != null)
-            {
-                this.separatorSheet.PropertyChanged += this.SeparatorSheet_PropertyChanged;
-            }
-        }
-
-        private void SeparatorSheet_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "SelectedOption" && this.separatorSheet.SelectedOption != null && this.separatorSheet.SelectedOption.OptionName == "Off")
-            {
-                if (this.separatorString != null)
-                {
-                    this.separatorString.SetStringValue(string.Empty);
-                }
-            }
+            SwitchOffRule.Attach(featureCollection, "JobSeparatorSheet", "JobSeparatorString");
         }
     }
 
@@ -124,36 +110,9 @@ namespace PrinterExtensionLibrary.AdditionalHelper
     /// </summary>
     public class SecurePrint
     {
-        private readonly Feature_PickOne securePrint;
-        private readonly Feature_String userID;
-        private readonly Feature_String passcode;
-
         public SecurePrint(FeatureCollection featureCollection, PropertyBagHelper propertyBagHelper)
         {
-            this.securePrint = featureCollection["JobSecurePrint"] as Feature_PickOne;
-            this.userID = featureCollection["JobSecurePrintUserID"] as Feature_String;
-            this.passcode = featureCollection["JobSecurePrintPasscode"] as Feature_String;
-
-            if (this.securePrint != null)
-            {
-                this.securePrint.PropertyChanged += this.SecurePrint_PropertyChanged;
-            }
-        }
-
-        private void SecurePrint_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "SelectedOption" && this.securePrint.SelectedOption != null && this.securePrint.SelectedOption.OptionName == "Off")
-            {
-                if (this.userID != null)
-                {
-                    this.userID.SetStringValue(string.Empty);
-                }
-
-                if (this.passcode != null)
-                {
-                    this.passcode.SetStringValue(string.Empty);
-                }
-            }
+            SwitchOffRule.Attach(featureCollection, "JobSecurePrint", "JobSecurePrintUserID", "JobSecurePrintPasscode");
         }
     }
 

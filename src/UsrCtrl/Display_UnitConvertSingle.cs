@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using PrinterExtension.Src;
 
-using static PrinterExtensionLibrary.AdditionalHelper;
+using PrinterExtensionLibrary.AdditionalHelper;
 
 namespace PrinterExtension.Src.UsrCtrl
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Win32;
 using PrinterExtensionLibrary.AdditionalHelper;
-using Microsoft.Samples.Printing.PrinterExtension.UsrCtrl;
 
 using Microsoft.Samples.Printing.PrinterExtension.Properties;
 

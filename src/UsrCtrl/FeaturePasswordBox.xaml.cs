@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using PrinterExtensionLibrary.AdditionalHelper;
-using Microsoft.Samples.Printing.PrinterExtension.UsrCtrl;
 using System;
 
 namespace PrinterExtension.Src.UsrCtrl

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PrinterExtensionLibrary.AdditionalHelper;
-using Microsoft.Samples.Printing.PrinterExtension.UsrCtrl;
 using System;
 
 namespace PrinterExtension.Src.UsrCtrl
