@@ -92,6 +92,7 @@ namespace PrinterExtension
             }
 
             PrintPreferenceWindow window = new PrintPreferenceWindow();
+            window.Closed += (closedSender, closedArgs) => window.Dispose();
             window.Initialize(e);
 
             WindowInteropHelper helper = new WindowInteropHelper(window);

@@ -302,6 +302,8 @@ namespace PrinterExtension
         public void UserPreferenceChanged(object sender, UserPreferenceChangedEventArgs e)
         {
             SetThemeHighContrast();
+            SetListViewBackGround();
+            SetVersionInfoTextColor();
         }
 
         /// <summary>
