@@ -7,18 +7,32 @@ namespace PrinterExtensionLibrary.AdditionalHelper
     #region Bounds from the driver bag
 
     /// <summary>
+    /// Sets the bounds of a numeric feature from two PERDEVMODE properties.
+    /// </summary>
+    internal static class DriverBagBounds
+    {
+        /// <summary>
+        /// A missing feature is skipped.
+        /// </summary>
+        internal static void Apply(FeatureCollection featureCollection, PropertyBagHelper propertyBagHelper, string key, string minName, string maxName)
+        {
+            Feature_Numeric feature = featureCollection[key] as Feature_Numeric;
+            if (feature != null)
+            {
+                feature.MinValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, minName);
+                feature.MaxValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, maxName);
+            }
+        }
+    }
+
+    /// <summary>
     /// Sets the bounds of JobZoomRatio from the driver bag (VP_ZOOM_MinValue, VP_ZOOM_MaxValue).
     /// </summary>
     public class ZoomInfo
     {
         public ZoomInfo(FeatureCollection featureCollection, PropertyBagHelper propertyBagHelper)
         {
-            Feature_Numeric zoomRatio = featureCollection["JobZoomRatio"] as Feature_Numeric;
-            if (zoomRatio != null)
-            {
-                zoomRatio.MinValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_ZOOM_MinValue");
-                zoomRatio.MaxValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_ZOOM_MaxValue");
-            }
+            DriverBagBounds.Apply(featureCollection, propertyBagHelper, "JobZoomRatio", "VP_ZOOM_MinValue", "VP_ZOOM_MaxValue");
         }
     }
 
@@ -30,19 +44,8 @@ namespace PrinterExtensionLibrary.AdditionalHelper
     {
         public DivideCustomSheets(FeatureCollection featureCollection, PropertyBagHelper propertyBagHelper)
         {
-            Feature_Numeric width = featureCollection["JobCustomPaperWidth"] as Feature_Numeric;
-            if (width != null)
-            {
-                width.MinValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_CUSTOM_MinWidth");
-                width.MaxValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_CUSTOM_MaxWidth");
-            }
-
-            Feature_Numeric length = featureCollection["JobCustomPaperLength"] as Feature_Numeric;
-            if (length != null)
-            {
-                length.MinValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_CUSTOM_MinLength");
-                length.MaxValue = propertyBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_CUSTOM_MaxLength");
-            }
+            DriverBagBounds.Apply(featureCollection, propertyBagHelper, "JobCustomPaperWidth", "VP_CUSTOM_MinWidth", "VP_CUSTOM_MaxWidth");
+            DriverBagBounds.Apply(featureCollection, propertyBagHelper, "JobCustomPaperLength", "VP_CUSTOM_MinLength", "VP_CUSTOM_MaxLength");
         }
     }
 
