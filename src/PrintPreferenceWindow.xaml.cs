@@ -91,7 +91,7 @@ namespace PrinterExtension
             SetThemeHighContrast();
 
             // The static SystemEvents event holds a reference to this window until CloseWindow
-            // removes the handler.
+            // or the Closing handler removes the handler.
             SystemEvents.UserPreferenceChanged += new UserPreferenceChangedEventHandler(this.UserPreferenceChanged);            
         }
 
@@ -587,6 +587,9 @@ namespace PrinterExtension
             // Set to Foreground
             WindowHelper.NativeMethods.SetForegroundWindow(printerExtensionEventArgs.WindowParent);
 
+            // release event, also when the window is closed from the title bar
+            SystemEvents.UserPreferenceChanged -= new UserPreferenceChangedEventHandler(UserPreferenceChanged);
+
             // Closing by any other route than OK or Cancel cancels the request here. The flag
             // makes sure a request already completed or cancelled is not cancelled again.
             if (!requestCompleted)
@@ -763,14 +766,26 @@ namespace PrinterExtension
         /// </summary>
         private void CompleteRequestAndCloseWindow()
         {
-            // Complete is run on the dispatcher. requestCompleted is set afterwards on the calling
-            // thread, before the close is queued.
+            // Complete is run on the dispatcher. A request already cancelled, by Cancel or by
+            // closing the window while validation and commit ran, is neither completed nor
+            // closed again. requestCompleted is set afterwards on the calling thread, before the
+            // close is queued.
+            bool cancelled = false;
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    printerExtensionEventArgs.Request.Complete();
+                    cancelled = requestCompleted;
+                    if (!cancelled)
+                    {
+                        printerExtensionEventArgs.Request.Complete();
+                    }
                 })
                 );
+
+            if (cancelled)
+            {
+                return;
+            }
 
             requestCompleted = true;
             CloseWindow();
@@ -1293,14 +1308,15 @@ namespace PrinterExtension
                     try
                     {
                         // start native process
-                        Process p = Process.Start(processStart);
+                        using (Process p = Process.Start(processStart))
+                        {
+                            // wait complete by WaitForExit
+                            p.WaitForExit();
 
-                        // wait complete by WaitForExit
-                        p.WaitForExit();
 
-
-                        // succeeded to save queue bag?
-                        succeededToSaveQueueBag = (p.ExitCode == 0);
+                            // succeeded to save queue bag?
+                            succeededToSaveQueueBag = (p.ExitCode == 0);
+                        }
                     }
                     catch (Exception)
                     {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Threading;
@@ -17,6 +18,7 @@ namespace PrinterExtension.Src.UsrCtrl
     public class Display_UnitConvert : INotifyPropertyChanged
     {
         public UnitsConvert unitsConvert = new UnitsConvert();
+        private UnitsConvert unitsConvertSide2 = new UnitsConvert();
 
         /// <summary>
         /// Changing this raises no PropertyChanged. The screen has to read the display values again
@@ -40,7 +42,7 @@ namespace PrinterExtension.Src.UsrCtrl
             int iCount = 0;
             string[] strFormat = { @"{0:0}", @"{0:0.0}" };
 
-            List<string> strList = dIncrement.ToString().Split('.').ToList();
+            List<string> strList = dIncrement.ToString(CultureInfo.InvariantCulture).Split('.').ToList();
             if (strList.Count == 1)
             {
                 iCount = 0;
@@ -123,8 +125,8 @@ namespace PrinterExtension.Src.UsrCtrl
             Minimum_Side1 = Side1.MinValue / 10;
             Maximum_Side1 = Side1.MaxValue / 10;
             Increment_Side1 = Side1.Multiple / 10;
-            // Both sides share unitsConvert. Each Initialize call passes its own step to
-            // SetDecimalInfo.
+            // Side 1 converts with unitsConvert and side 2 with unitsConvertSide2, so each keeps
+            // the decimals of its own step.
             unitsConvert.SetDecimalInfo(Increment_Side1);
 
             this.Value_Side1_Precision = Side1.Value;
@@ -209,11 +211,11 @@ namespace PrinterExtension.Src.UsrCtrl
             // Same order as InitializeSide1: the feature is stored before Value_Side2_Precision is
             // set, because that setter writes to FeatureSide2.
             Increment_Side2 = Side2.Multiple / 10;
-            unitsConvert.SetDecimalInfo(Increment_Side2);
+            unitsConvertSide2.SetDecimalInfo(Increment_Side2);
 
             this.Value_Side2_Precision = Side2.Value;
             this.Value_Side2_MM = Value_Side2_Precision / 10;
-            this.Value_Side2_Inch = unitsConvert.MMToInchWithFormat(Value_Side2_MM, Minimum_Side2, Maximum_Side2);
+            this.Value_Side2_Inch = unitsConvertSide2.MMToInchWithFormat(Value_Side2_MM, Minimum_Side2, Maximum_Side2);
 
             Side2.PropertyChanged += (sender, e) =>
             {
@@ -224,7 +226,7 @@ namespace PrinterExtension.Src.UsrCtrl
                     {
                         Value_Side2_Precision = Side2.Value;
                         Value_Side2_MM = Value_Side2_Precision / 10;
-                        Value_Side2_Inch = unitsConvert.MMToInchWithFormat(Value_Side2_MM, Minimum_Side2, Maximum_Side2);
+                        Value_Side2_Inch = unitsConvertSide2.MMToInchWithFormat(Value_Side2_MM, Minimum_Side2, Maximum_Side2);
                         OnPropertyChanged("Value_Side2_Display");
                     }
                 }
@@ -337,13 +339,13 @@ namespace PrinterExtension.Src.UsrCtrl
             {
                 if (IsInch)
                 {
-                    this.Value_Side2_MM = unitsConvert.InchToMMWithFormat(value, Minimum_Side2, Maximum_Side2);
+                    this.Value_Side2_MM = unitsConvertSide2.InchToMMWithFormat(value, Minimum_Side2, Maximum_Side2);
                     this.Value_Side2_Inch = value;
                     this.Value_Side2_Precision = Value_Side2_MM * 10;
                 }
                 else
                 {
-                    this.Value_Side2_Inch = unitsConvert.MMToInchWithFormat(value, Minimum_Side2, Maximum_Side2);
+                    this.Value_Side2_Inch = unitsConvertSide2.MMToInchWithFormat(value, Minimum_Side2, Maximum_Side2);
                     this.Value_Side2_MM = value;
                     this.Value_Side2_Precision = Value_Side2_MM * 10;
                 }
@@ -356,7 +358,7 @@ namespace PrinterExtension.Src.UsrCtrl
             {
                 if (IsInch)
                 {
-                    return unitsConvert.MMToInchWithFormat(Minimum_Side2, Minimum_Side2, Maximum_Side2);
+                    return unitsConvertSide2.MMToInchWithFormat(Minimum_Side2, Minimum_Side2, Maximum_Side2);
                 }
                 else
                 {
@@ -371,7 +373,7 @@ namespace PrinterExtension.Src.UsrCtrl
             {
                 if (IsInch)
                 {
-                    return unitsConvert.MMToInchWithFormat(Maximum_Side2, Minimum_Side2, Maximum_Side2);
+                    return unitsConvertSide2.MMToInchWithFormat(Maximum_Side2, Minimum_Side2, Maximum_Side2);
                 }
                 else
                 {

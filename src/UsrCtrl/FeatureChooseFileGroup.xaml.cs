@@ -54,8 +54,28 @@ namespace PrinterExtension.Src.UsrCtrl
             EditableComboBox.SelectionChanged += EditableComboBox_SelectionChanged;
             EditableComboBox.KeyDown += EditableComboBox_KeyDown;
             // Answers the existence check raised by BitmapWatermark; this control's bound feature
-            // decides the result.
+            // decides the result. Unloaded leaves the static event, so a closed dialog's control
+            // is released, and Loaded joins it again.
             BitmapWatermark.CheckIsFileExist += this.IsFileExist;
+            this.Loaded += this.FeatureChooseFileGroup_Loaded;
+            this.Unloaded += this.FeatureChooseFileGroup_Unloaded;
+        }
+
+        /// <summary>
+        /// Joins the static event again after an unload; leaving it first keeps one subscription.
+        /// </summary>
+        private void FeatureChooseFileGroup_Loaded(object sender, RoutedEventArgs e)
+        {
+            BitmapWatermark.CheckIsFileExist -= this.IsFileExist;
+            BitmapWatermark.CheckIsFileExist += this.IsFileExist;
+        }
+
+        /// <summary>
+        /// Leaves the static event, which would otherwise keep this control alive.
+        /// </summary>
+        private void FeatureChooseFileGroup_Unloaded(object sender, RoutedEventArgs e)
+        {
+            BitmapWatermark.CheckIsFileExist -= this.IsFileExist;
         }
 
         /// <summary>
@@ -71,8 +91,8 @@ namespace PrinterExtension.Src.UsrCtrl
             {
                 // LastIndexOf returns -1 when there is no backslash, so Substring(0, 0) gives an
                 // empty directory instead of throwing. For example, "C:\img\a.bmp" gives
-                // "C:\img\".
-                if (this.Feature.StringValue != "")
+                // "C:\img\". A null path starts at the drive root like an empty one.
+                if (!string.IsNullOrEmpty(this.Feature.StringValue))
                     myOpenFileDialog.InitialDirectory = this.Feature.StringValue.Substring(0, this.Feature.StringValue.LastIndexOf("\\") + 1);
                 else
                     myOpenFileDialog.InitialDirectory = "c:\\";

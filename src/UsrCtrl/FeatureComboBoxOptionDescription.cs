@@ -43,9 +43,9 @@ namespace PrinterExtension.Src.UsrCtrl
             if (this.Feature.SelectedOption.OptionName.ToString() == "GraphicsStandard")
             {
                 // colorModeOption is static, so it holds the last value assigned by any instance
-                // of this control. It stays null until ColorModeOption has been set once, and
-                // reading OptionName before that throws.
-                if (colorModeOption.OptionName == "Color")
+                // of this control. While it is null, before ColorModeOption has been set, the
+                // second message is shown.
+                if (colorModeOption != null && colorModeOption.OptionName == "Color")
                 {
                     // Only GraphicsStandard has a text that depends on colour mode. Any mode name
                     // other than "Color" gets the second message.
@@ -133,9 +133,8 @@ namespace PrinterExtension.Src.UsrCtrl
                 //Set the OptionMsg with the option of colormode
                 if (option.Feature.SelectedOption.OptionName.ToString() == "GraphicsStandard")
                 {
-                    // A null NewValue leaves colorModeOption null, and this read then throws when
-                    // the selected graphics type is GraphicsStandard.
-                    if (colorModeOption.OptionName == "Color")
+                    // A null NewValue leaves colorModeOption null, which shows the second message.
+                    if (colorModeOption != null && colorModeOption.OptionName == "Color")
                     {
                         option.Feature.OptionMsg = Resources.IDS_GRAPHICTYPE_STANDARDMSG;
                     }

@@ -27,11 +27,14 @@ namespace PrinterExtension.Src.UsrCtrl
             this.EditableComboBox.LostFocus += this.EditableComboBox_LostFocus;
             this.EditableComboBox.SelectionChanged += this.EditableComboBox_SelectionChanged;
             this.EditableComboBox.KeyDown += this.EditableComboBox_KeyDown;
-            // Subscribes to static events, so every instance of this control answers the
-            // existence, header and compatibility requests.
+            // Subscribes to static events, so every loaded instance of this control answers the
+            // existence, header and compatibility requests. Unloaded leaves them, so a closed
+            // dialog's control is released, and Loaded joins them again.
             NPDLFormInfo.ApplyCheckIsFileExist += this.IsFileExist;
             NPDLFormInfo.ApplyGetFormInfo += this.GetFormInfo;
             NPDLFormInfo.ApplyGetPaperCompatible += this.GetPaperCompatible;
+            this.Loaded += this.FeatureFormGroup_Loaded;
+            this.Unloaded += this.FeatureFormGroup_Unloaded;
         }
         #endregion
 
@@ -155,6 +158,28 @@ namespace PrinterExtension.Src.UsrCtrl
             }
         }
 
+        /// <summary>
+        /// Joins the static events again after an unload; leaving them first keeps one
+        /// subscription.
+        /// </summary>
+        private void FeatureFormGroup_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.FeatureFormGroup_Unloaded(sender, e);
+            NPDLFormInfo.ApplyCheckIsFileExist += this.IsFileExist;
+            NPDLFormInfo.ApplyGetFormInfo += this.GetFormInfo;
+            NPDLFormInfo.ApplyGetPaperCompatible += this.GetPaperCompatible;
+        }
+
+        /// <summary>
+        /// Leaves the static events, which would otherwise keep this control alive.
+        /// </summary>
+        private void FeatureFormGroup_Unloaded(object sender, RoutedEventArgs e)
+        {
+            NPDLFormInfo.ApplyCheckIsFileExist -= this.IsFileExist;
+            NPDLFormInfo.ApplyGetFormInfo -= this.GetFormInfo;
+            NPDLFormInfo.ApplyGetPaperCompatible -= this.GetPaperCompatible;
+        }
+
         private void IsFileExist(object sender, CheckIsFileExistEventArgs e)
         {
             if (this.Feature != null)
@@ -185,8 +210,9 @@ namespace PrinterExtension.Src.UsrCtrl
             byte[] mybyte = new byte[fileSize];
             fileStream.Read(mybyte, 0, (int)fileSize);
             fileStream.Close();
-            // Byte 217 holds the paper compatibility flag; files of 217 bytes or fewer keep the
-            // previous flag value.
+            // Byte 217 holds the paper compatibility flag; files of 217 bytes or fewer have none
+            // and read as 0.
+            paperCompatible = 0;
             if (fileSize > 217)
             {
                 paperCompatible = mybyte[217];

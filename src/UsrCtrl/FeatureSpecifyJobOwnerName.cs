@@ -20,6 +20,11 @@ namespace PrinterExtension.Src.UsrCtrl
         static string DefaultOption = null;
 
         /// <summary>
+        /// The listener attached to the current Feature
+        /// </summary>
+        private PropertyChangedEventHandler featureChanged;
+
+        /// <summary>
         /// This is the pick-one feature for the features with String-value.
         /// </summary>
         public static readonly DependencyProperty FeatureProperty = DependencyProperty.Register(
@@ -127,6 +132,12 @@ namespace PrinterExtension.Src.UsrCtrl
         {
             FeatureSpecifyJobOwnerName stringValue = d as FeatureSpecifyJobOwnerName;
             Feature_String string_Value = e.NewValue as Feature_String;
+            // The previous Feature's listener is removed, so only the current Feature updates
+            // this ComboBox.
+            if (e.OldValue is Feature_String)
+            {
+                (e.OldValue as Feature_String).PropertyChanged -= stringValue.featureChanged;
+            }
             if (string_Value != null)
             {  
                 //Search for the option in list 
@@ -174,8 +185,7 @@ namespace PrinterExtension.Src.UsrCtrl
                     }
                 };
 
-                // A handler is added each time a new Feature is assigned and is never removed, so
-                // earlier Feature objects keep updating this ComboBox.
+                stringValue.featureChanged = h;
                 string_Value.PropertyChanged += h;
             }
         }

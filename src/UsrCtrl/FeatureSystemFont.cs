@@ -22,6 +22,11 @@ namespace PrinterExtension.Src.UsrCtrl
         /// Default system font
         /// </summary>
         private static string DefaultFont = null;
+
+        /// <summary>
+        /// The listener attached to the current Feature
+        /// </summary>
+        private PropertyChangedEventHandler featureChanged;
         
         /// <summary>
         /// Initializes a new instance of the FeatureControl_SystemFont
@@ -127,6 +132,12 @@ namespace PrinterExtension.Src.UsrCtrl
         {
             FeatureSystemFont fontStringValue = d as FeatureSystemFont;
             Feature_String string_Value = e.NewValue as Feature_String;
+            // The previous Feature's listener is removed, so only the current Feature changes the
+            // font selection.
+            if (e.OldValue is Feature_String)
+            {
+                (e.OldValue as Feature_String).PropertyChanged -= fontStringValue.featureChanged;
+            }
             if (string_Value != null)
             {
                 FontHelper fontHelper = new FontHelper();
@@ -180,6 +191,7 @@ namespace PrinterExtension.Src.UsrCtrl
                 };
 
                 // Listen for changes to the Feature value
+                fontStringValue.featureChanged = propertyChanged;
                 string_Value.PropertyChanged += propertyChanged;
             }
         }

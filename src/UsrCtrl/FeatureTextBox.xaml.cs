@@ -50,8 +50,8 @@ namespace PrinterExtension.Src.UsrCtrl
                     {
                         _StringValue = newValue;
 
-                        // Text longer than RangeMax stays in the display but is not written back,
-                        // so the setting keeps the last value that fit.
+                        // With cutting off, text longer than RangeMax stays in the display but is
+                        // not written back, so the setting keeps the last value that fit.
                         if (newValue.Length <= Featuretextbox.RangeMax) { Featuretextbox.StringValue = Utilities.Base64Code(newValue); }
                     }
                     // After trimming, the caret moves to the end of the kept text, and the
@@ -76,11 +76,14 @@ namespace PrinterExtension.Src.UsrCtrl
         }
         private string CutExtraChars(string stringValue)
         {
-            if(Featuretextbox.RangeMax < stringValue.Length) { return stringValue; }
+            if(stringValue.Length <= Featuretextbox.RangeMax) { return stringValue; }
             return Utilities.CutExtraChars(stringValue, Featuretextbox.RangeMax);
         }
 
         private Feature_String Featuretextbox { get; set; }
+
+        // The listener attached to the current setting
+        private PropertyChangedEventHandler featureChanged;
         #endregion
         /// <summary>
         /// The setting must be stored before StringValue is assigned, because the setter writes to
@@ -88,9 +91,11 @@ namespace PrinterExtension.Src.UsrCtrl
         /// </summary>
         public bool InitializeTextBox(Feature_String feature_TextBox)
         {
+            // The previous setting's listener is removed, so listeners do not pile up.
+            if (Featuretextbox != null) { Featuretextbox.PropertyChanged -= featureChanged; }
             Featuretextbox = feature_TextBox;
             StringValue = Utilities.Base64Decode(Featuretextbox.StringValue);
-            Featuretextbox.PropertyChanged += (sender, e) => 
+            featureChanged = (sender, e) => 
             {
                 if (e.PropertyName == "StringValue")
                 {
@@ -100,6 +105,7 @@ namespace PrinterExtension.Src.UsrCtrl
                         this.StringValue = Utilities.Base64Decode(Featuretextbox.StringValue);
                 }
             };
+            Featuretextbox.PropertyChanged += featureChanged;
             return true;
         }
     }

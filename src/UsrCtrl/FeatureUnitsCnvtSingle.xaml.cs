@@ -123,7 +123,7 @@ namespace PrinterExtension.Src.UsrCtrl
                 // Tooltip.
                 //
                 this.NumericLabel.ToolTip = this.ToolTipString(this.FeatureNumericValue.FeatureName);
-                this.NumericLabel.ToolTip = this.ToolTipString(this.FeatureNumericValue.FeatureName);
+                this.NumericValue.ToolTip = this.ToolTipString(this.FeatureNumericValue.FeatureName);
             }
         }
 

@@ -107,10 +107,17 @@ namespace PrinterExtension.Tests
             display.StringValue = "Alice";
             Assert.Equal(Utilities.Base64Code("Alice"), owner.StringValue);
 
-            string tooLong = new string('x', owner.RangeMax + 1);
-            display.StringValue = tooLong;
-            Assert.Equal(tooLong, display.StringValue);
-            Assert.Equal(Utilities.Base64Code("Alice"), owner.StringValue);
+            // Cutting is on by default: over-long text is cut to RangeMax and saved.
+            string fits = new string('x', owner.RangeMax);
+            display.StringValue = fits + "y";
+            Assert.Equal(fits, display.StringValue);
+            Assert.Equal(Utilities.Base64Code(fits), owner.StringValue);
+
+            // With cutting off, over-long text is shown but the setting keeps the last fit.
+            display.ToCutExtraChars = false;
+            display.StringValue = fits + "z";
+            Assert.Equal(fits + "z", display.StringValue);
+            Assert.Equal(Utilities.Base64Code(fits), owner.StringValue);
 
             this.changed.Clear();
             owner.StringValue = Utilities.Base64Code("Bob");
