@@ -121,26 +121,26 @@ namespace PrinterExtension.Src.UsrCtrl
         /// <param name="e">event handler</param>
         private static void OnOptionPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            FeatureComboBoxOptionDescription option = obj as FeatureComboBoxOptionDescription;
+            FeatureComboBoxOptionDescription usrCtrl = obj as FeatureComboBoxOptionDescription;
             // The static field is overwritten before the null check, so a new colour mode is
             // remembered even when no Feature has been set yet.
             colorModeOption = e.NewValue as Option_PickOne;
             // Feature may not be bound yet, since the two dependency properties can be set in
             // either order. In that case the message is refreshed by the next selection change
             // instead.
-            if (option.Feature != null)
+            if (usrCtrl.Feature != null)
             {
                 //Set the OptionMsg with the option of colormode
-                if (option.Feature.SelectedOption.OptionName.ToString() == "GraphicsStandard")
+                if (usrCtrl.Feature.SelectedOption.OptionName.ToString() == "GraphicsStandard")
                 {
                     // A null NewValue leaves colorModeOption null, which shows the second message.
                     if (colorModeOption != null && colorModeOption.OptionName == "Color")
                     {
-                        option.Feature.OptionMsg = Resources.IDS_GRAPHICTYPE_STANDARDMSG;
+                        usrCtrl.Feature.OptionMsg = Resources.IDS_GRAPHICTYPE_STANDARDMSG;
                     }
                     else
                     {
-                        option.Feature.OptionMsg = Resources.IDS_GRAPHICTYPE_WBSTANDARDMSG;
+                        usrCtrl.Feature.OptionMsg = Resources.IDS_GRAPHICTYPE_WBSTANDARDMSG;
                     }
                 }
             }

@@ -58,11 +58,11 @@ namespace PrinterExtension.Src.UsrCtrl
 
         private static void OnFormFeatureSpecified(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            FeatureFormGroup tempfeatureui = obj as FeatureFormGroup;
+            FeatureFormGroup usrCtrl = obj as FeatureFormGroup;
             // An empty or null stored path is not pushed back into the control.
-            if (tempfeatureui.Feature != null && tempfeatureui.Feature.StringValue != null && tempfeatureui.Feature.StringValue != "")
+            if (usrCtrl.Feature != null && usrCtrl.Feature.StringValue != null && usrCtrl.Feature.StringValue != "")
             {
-                tempfeatureui.ProcessFilePath(tempfeatureui.Feature.StringValue);
+                usrCtrl.ProcessFilePath(usrCtrl.Feature.StringValue);
             }
         }
         #endregion

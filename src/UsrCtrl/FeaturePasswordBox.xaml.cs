@@ -86,17 +86,17 @@ namespace PrinterExtension.Src.UsrCtrl
         /// </summary>
         private void featurePasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            bool flag = true;
+            bool isValid = true;
             // Reassigns the owned display instance before any access, so Display never refers to
             // another object here.
             this.Display = display;
             foreach (char c in featurePasswordBox.Password)
             {
                 if (c > 0xD800)
-                    flag = false;
+                    isValid = false;
             }
 
-            if (flag == true)
+            if (isValid == true)
                 this.Display.Value_Precision = featurePasswordBox.Password;
             else
                 featurePasswordBox.Password = this.Display.Value_Precision;

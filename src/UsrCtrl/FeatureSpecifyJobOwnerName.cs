@@ -130,18 +130,18 @@ namespace PrinterExtension.Src.UsrCtrl
         /// <param name="e">event handler</param>
         private static void OnOptionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            FeatureSpecifyJobOwnerName stringValue = d as FeatureSpecifyJobOwnerName;
+            FeatureSpecifyJobOwnerName usrCtrl = d as FeatureSpecifyJobOwnerName;
             Feature_String string_Value = e.NewValue as Feature_String;
             // The previous Feature's listener is removed, so only the current Feature updates
             // this ComboBox.
             if (e.OldValue is Feature_String)
             {
-                (e.OldValue as Feature_String).PropertyChanged -= stringValue.featureChanged;
+                (e.OldValue as Feature_String).PropertyChanged -= usrCtrl.featureChanged;
             }
             if (string_Value != null)
             {  
                 //Search for the option in list 
-                foreach (object item in stringValue.SpecifyJobOwnerName_User.Items)
+                foreach (object item in usrCtrl.SpecifyJobOwnerName_User.Items)
                 {
                     // An empty string, or a value that matches neither option name, selects the
                     // default item. The check is repeated for each item until the default is
@@ -150,7 +150,7 @@ namespace PrinterExtension.Src.UsrCtrl
                     {
                         if ((item as ComboBoxItem).Tag as string == DefaultOption)
                         {
-                            stringValue.SpecifyJobOwnerName_User.SelectedItem = item;
+                            usrCtrl.SpecifyJobOwnerName_User.SelectedItem = item;
                             break;
                         }
                     }
@@ -158,7 +158,7 @@ namespace PrinterExtension.Src.UsrCtrl
                     // A value that matches an option's Tag selects that item directly.
                     if ((item as ComboBoxItem).Tag as string == string_Value.StringValue)
                     {
-                        stringValue.SpecifyJobOwnerName_User.SelectedItem = item;
+                        usrCtrl.SpecifyJobOwnerName_User.SelectedItem = item;
                         break;
                     }
                 }
@@ -174,18 +174,18 @@ namespace PrinterExtension.Src.UsrCtrl
                     // no matching Tag leaves the current selection as it is.
                     if (c.PropertyName == "StringValue")
                     {
-                        foreach (object item in stringValue.SpecifyJobOwnerName_User.Items)
+                        foreach (object item in usrCtrl.SpecifyJobOwnerName_User.Items)
                         {
                             if ((item as ComboBoxItem).Tag as string == f.StringValue)
                             {
-                                stringValue.SpecifyJobOwnerName_User.SelectedItem = item;
+                                usrCtrl.SpecifyJobOwnerName_User.SelectedItem = item;
                                 break;
                             }
                         }
                     }
                 };
 
-                stringValue.featureChanged = h;
+                usrCtrl.featureChanged = h;
                 string_Value.PropertyChanged += h;
             }
         }

@@ -130,13 +130,13 @@ namespace PrinterExtension.Src.UsrCtrl
         /// <param name="e">event handler</param>
         private static void OnOptionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            FeatureSystemFont fontStringValue = d as FeatureSystemFont;
+            FeatureSystemFont usrCtrl = d as FeatureSystemFont;
             Feature_String string_Value = e.NewValue as Feature_String;
             // The previous Feature's listener is removed, so only the current Feature changes the
             // font selection.
             if (e.OldValue is Feature_String)
             {
-                (e.OldValue as Feature_String).PropertyChanged -= fontStringValue.featureChanged;
+                (e.OldValue as Feature_String).PropertyChanged -= usrCtrl.featureChanged;
             }
             if (string_Value != null)
             {
@@ -147,25 +147,25 @@ namespace PrinterExtension.Src.UsrCtrl
                 string_Value.StringValue = fontHelper.GetCurrentLocaleFontName(string_Value.StringValue);
                 
                 //Search for the option in list 
-                foreach (object item in fontStringValue.SystemFont.Items)
+                foreach (object item in usrCtrl.SystemFont.Items)
                 {
                     if ((item as ComboBoxItem).Content as string == string_Value.StringValue)
                     {
-                        fontStringValue.SystemFont.SelectedItem = item;
+                        usrCtrl.SystemFont.SelectedItem = item;
                         break;
                     }
                 }
                 
-                ComboBoxItem select = fontStringValue.SystemFont.SelectedItem as ComboBoxItem;
+                ComboBoxItem select = usrCtrl.SystemFont.SelectedItem as ComboBoxItem;
                 
                 //Not find, set the option to the default  
                 if (string_Value.StringValue == string.Empty || select == null || select.Content as string != string_Value.StringValue)
                 {
-                    foreach (object item in fontStringValue.SystemFont.Items)
+                    foreach (object item in usrCtrl.SystemFont.Items)
                     {
                         if ((item as ComboBoxItem).Content as string == DefaultFont)
                         {
-                            fontStringValue.SystemFont.SelectedItem = item;
+                            usrCtrl.SystemFont.SelectedItem = item;
                             break;
                         }
                     }
@@ -177,13 +177,13 @@ namespace PrinterExtension.Src.UsrCtrl
 
                     if (c.PropertyName == "StringValue")
                     {
-                        foreach (object item in fontStringValue.SystemFont.Items)
+                        foreach (object item in usrCtrl.SystemFont.Items)
                         {
                             // Each new value is converted to locale form before comparing, because
                             // the item texts come from the enumerated names.
                             if ((item as ComboBoxItem).Content as string == fontHelper.GetCurrentLocaleFontName(f.StringValue))
                             {
-                                fontStringValue.SystemFont.SelectedItem = item;
+                                usrCtrl.SystemFont.SelectedItem = item;
                                 break;
                             }
                         }
@@ -191,7 +191,7 @@ namespace PrinterExtension.Src.UsrCtrl
                 };
 
                 // Listen for changes to the Feature value
-                fontStringValue.featureChanged = propertyChanged;
+                usrCtrl.featureChanged = propertyChanged;
                 string_Value.PropertyChanged += propertyChanged;
             }
         }

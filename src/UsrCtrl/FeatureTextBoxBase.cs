@@ -23,13 +23,13 @@ namespace PrinterExtension.Src.UsrCtrl
             // The base handler runs first, so the shared feature handling is done before the name
             // is cached.
             FeatureControlBase.OnFeatureSpecified(obj, e);
-            FeatureTextBoxBase option = obj as FeatureTextBoxBase;
-            Feature o = e.NewValue as Feature;
+            FeatureTextBoxBase usrCtrl = obj as FeatureTextBoxBase;
+            Feature feature = e.NewValue as Feature;
             // A null new value leaves FeatureName at its previous value.
-            if (o != null)
+            if (feature != null)
             {
                 // Get the feature name
-                option.FeatureName = o.FeatureName;
+                usrCtrl.FeatureName = feature.FeatureName;
             }
         }
     }

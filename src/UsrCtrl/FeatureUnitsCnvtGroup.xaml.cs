@@ -186,10 +186,10 @@ namespace PrinterExtension.Src.UsrCtrl
         /// </summary>
         protected static void OnFeatureSpecifiedSide1(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            FeatureUnitsCnvtGroup tempfeatureui = obj as FeatureUnitsCnvtGroup;
-            if (tempfeatureui.FeatureSide1 != null)
+            FeatureUnitsCnvtGroup usrCtrl = obj as FeatureUnitsCnvtGroup;
+            if (usrCtrl.FeatureSide1 != null)
             {
-                tempfeatureui.display.InitializeSide1(tempfeatureui.FeatureSide1);
+                usrCtrl.display.InitializeSide1(usrCtrl.FeatureSide1);
 
                 OnFeatureSpecified(obj, e);
             }
@@ -214,10 +214,10 @@ namespace PrinterExtension.Src.UsrCtrl
 
         protected static void OnFeatureSpecifiedSide2(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            FeatureUnitsCnvtGroup tempfeatureui = obj as FeatureUnitsCnvtGroup;
-            if (tempfeatureui.FeatureSide2 != null)
+            FeatureUnitsCnvtGroup usrCtrl = obj as FeatureUnitsCnvtGroup;
+            if (usrCtrl.FeatureSide2 != null)
             {
-                tempfeatureui.display.InitializeSide2(tempfeatureui.FeatureSide2);
+                usrCtrl.display.InitializeSide2(usrCtrl.FeatureSide2);
 
                 OnFeatureSpecified(obj, e);
             }
