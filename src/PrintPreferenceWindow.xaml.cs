@@ -1223,10 +1223,10 @@ namespace PrinterExtension
                     string range = "VP_" + feature + "_Range";
 
                     // The string code set is one value shared by all six features.
-                    features[k].SetType = Convert.ToInt32(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_StringCodeSet"));
-                    features[k].SetRangeMin(Convert.ToInt32(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, min)));
-                    features[k].SetRangeMax(Convert.ToInt32(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, max)));
-                    features[k].UnitType = Convert.ToInt32(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE,unit));
+                    features[k].SetType = printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, "VP_StringCodeSet");
+                    features[k].SetRangeMin(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, min));
+                    features[k].SetRangeMax(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE, max));
+                    features[k].UnitType = printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE,unit);
 
                    
 
@@ -1246,7 +1246,7 @@ namespace PrinterExtension
                     }
                     else
                     {
-                        features[k].RangeType = Convert.ToInt32(printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE,range));
+                        features[k].RangeType = printHelperManager.PropBagHelper.GetInt(PropertyBagHelper.PROPERTYBAGTYPE.PERDEVMODE,range);
                     }
 
                     features[k].SetPlaceholderText();

@@ -44,8 +44,8 @@ namespace PrinterExtension.Src.UsrCtrl
 
                     // The precision value is rebuilt from the millimetre value times 10, so 210.5
                     // mm becomes 2105 whichever unit is now shown.
-                    this.display.Value_Side1_Precision = this.display.Value_Side1_MM * Convert.ToDecimal(10);
-                    this.display.Value_Side2_Precision = this.display.Value_Side2_MM * Convert.ToDecimal(10);
+                    this.display.Value_Side1_Precision = this.display.Value_Side1_MM * 10;
+                    this.display.Value_Side2_Precision = this.display.Value_Side2_MM * 10;
 
                     this.ChangeSide1DisplayName();
                     this.ChangeSide2DisplayName();

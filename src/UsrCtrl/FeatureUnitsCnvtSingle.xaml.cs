@@ -133,7 +133,7 @@ namespace PrinterExtension.Src.UsrCtrl
         /// </summary>
         public static readonly DependencyProperty FeatureUnitsSwitchProperty =
             DependencyProperty.Register("FeatureUnitsSwitch", typeof(Feature), typeof(FeatureUnitsCnvtSingle),
-                                        new PropertyMetadata((Feature_PickOne)null, FeatureUnitsCnvtSingle.OnFeatureSpecified));
+                                        new PropertyMetadata(null, FeatureUnitsCnvtSingle.OnFeatureSpecified));
 
         /// <summary>
         /// Feature UnitsSwitch.
@@ -149,7 +149,7 @@ namespace PrinterExtension.Src.UsrCtrl
         /// </summary>
         public static readonly DependencyProperty FeatureCenterMarginWidthProperty =
             DependencyProperty.Register("FeatureNumericValue", typeof(Feature), typeof(FeatureUnitsCnvtSingle),
-                                        new PropertyMetadata((Feature_Numeric)null,
+                                        new PropertyMetadata(null,
                                             FeatureUnitsCnvtSingle.OnFeatureSpecifiedCenterMarginWidth));
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace PrinterExtension.Src.UsrCtrl
         /// </summary>
         public static readonly DependencyProperty DisplayProperty =
             DependencyProperty.Register("Display", typeof(Display_UnitConvertSingle), typeof(FeatureUnitsCnvtSingle),
-                                        new PropertyMetadata((Display_UnitConvertSingle)null,
+                                        new PropertyMetadata(null,
                                             FeatureControlBase.OnFeatureSpecified));
 
         /// <summary>
