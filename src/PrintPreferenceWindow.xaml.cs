@@ -521,12 +521,11 @@ namespace PrinterExtension
 
             for (int i = 0; i < childcount; i++)
             {
-                FeatureTextBoxBase passwordtextbox = null;
-                passwordtextbox = FindVisualChild_FeatureTextBox(VisualTreeHelper.GetChild(obj, i), targetFeature);
+                FeatureTextBoxBase childTextBox = FindVisualChild_FeatureTextBox(VisualTreeHelper.GetChild(obj, i), targetFeature);
 
-                if (passwordtextbox != null)
+                if (childTextBox != null)
                 {
-                    return passwordtextbox;
+                    return childTextBox;
                 }
             }
 

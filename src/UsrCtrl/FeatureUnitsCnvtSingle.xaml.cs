@@ -101,8 +101,7 @@ namespace PrinterExtension.Src.UsrCtrl
             // ResourceManager.GetString returns null when no resource has that key, which leaves
             // the label without a tooltip.
             string token = "IDS_TOOLTIP_" + FeatureName.ToUpper();
-            string tool_tip = Resources.ResourceManager.GetString(token);
-            return tool_tip;
+            return Resources.ResourceManager.GetString(token);
         }
 
         private void ChangeDisplayName()
