@@ -85,16 +85,16 @@ namespace PrinterExtension.Src.UsrCtrl
         /// This class doesn't set/get the String object directly. All the set/get is made in property FeatureProperty_GraphicType.
         /// This is the property to be used in XML to initiate this control.
         /// </summary>
-       public static readonly DependencyProperty FeaturePropertyOptionMsg = DependencyProperty.Register(
+       public static readonly DependencyProperty FeatureProperty = DependencyProperty.Register(
             "Feature", typeof(Feature), typeof(FeatureComboBoxOptionDescription), new PropertyMetadata(null, new PropertyChangedCallback(FeatureControlBase.OnFeatureSpecified)));
         
         /// <summary>
-        /// Gets or sets the Dependency Property FeaturePropertyOptionMsg 
+        /// Gets or sets the Dependency Property FeatureProperty 
         /// </summary>
         public Feature_PickOne Feature
         {
-            get { return this.GetValue(FeaturePropertyOptionMsg) as Feature_PickOne; }
-            set { this.SetValue(FeaturePropertyOptionMsg, value); }
+            get { return this.GetValue(FeatureProperty) as Feature_PickOne; }
+            set { this.SetValue(FeatureProperty, value); }
         }
 
         /// <summary>

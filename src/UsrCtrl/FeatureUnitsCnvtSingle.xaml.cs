@@ -146,24 +146,24 @@ namespace PrinterExtension.Src.UsrCtrl
         /// <summary>
         /// The dependency property for the numeric value feature.
         /// </summary>
-        public static readonly DependencyProperty FeatureCenterMarginWidthProperty =
+        public static readonly DependencyProperty FeatureNumericValueProperty =
             DependencyProperty.Register("FeatureNumericValue", typeof(Feature), typeof(FeatureUnitsCnvtSingle),
                                         new PropertyMetadata(null,
-                                            FeatureUnitsCnvtSingle.OnFeatureSpecifiedCenterMarginWidth));
+                                            FeatureUnitsCnvtSingle.OnFeatureSpecifiedNumericValue));
 
         /// <summary>
         /// Feature Numeric.
         /// </summary>
         public Feature_Numeric FeatureNumericValue
         {
-            get { return this.GetValue(FeatureUnitsCnvtSingle.FeatureCenterMarginWidthProperty) as Feature_Numeric; }
-            set { this.SetValue(FeatureUnitsCnvtSingle.FeatureCenterMarginWidthProperty, value); }
+            get { return this.GetValue(FeatureUnitsCnvtSingle.FeatureNumericValueProperty) as Feature_Numeric; }
+            set { this.SetValue(FeatureUnitsCnvtSingle.FeatureNumericValueProperty, value); }
         }
 
         /// <summary>
         /// Event handler for numeric value feature.
         /// </summary>
-        protected static void OnFeatureSpecifiedCenterMarginWidth(DependencyObject obj,
+        protected static void OnFeatureSpecifiedNumericValue(DependencyObject obj,
                                                           DependencyPropertyChangedEventArgs e)
         {
             FeatureUnitsCnvtSingle ctrl = obj as FeatureUnitsCnvtSingle;
